@@ -1,0 +1,41 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace AvatarParty.MainMenu
+{
+    /* Skybox has to move to be more interesting than space */
+    public static class SkyboxScrollHandler
+    {
+        private const int MAX_INTERSCROLL = 3;
+        private static int[] imageX = new int[2];
+        private static int interscrollFrames = 0;
+
+        public static void Update()
+        {
+            if (imageX[0] == imageX[1])
+            {
+                imageX[0] = 0;
+                imageX[1] = 1280;
+            }
+
+            interscrollFrames--;
+            if (interscrollFrames <= 0)
+            {
+                interscrollFrames = MAX_INTERSCROLL;
+
+                for (int i = 0; i < imageX.Length; i++)
+                {
+                    imageX[i]--;
+                    if (imageX[i] <= -1280)
+                        imageX[i] = 1280;
+                }
+            }
+        }
+
+        public static void Draw(SpriteBatch sb)
+        {
+            for (int i = 0; i < imageX.Length; i++)
+                sb.Draw(WorldSpriteHashtable.GetSprite("skybox1"), new Rectangle(imageX[i], 0, 1280, 720), null, Color.White, 0f, new Vector2(0, 0), i == 0 ? SpriteEffects.None : SpriteEffects.FlipHorizontally, 0f);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace AvatarParty.BoardSpace
+{
+    public enum BoardSpaceAction
+    {
+        NOTHING,
+        DECREMENT,
+        STOP,
+        SILENT_STOP
+    }
+}

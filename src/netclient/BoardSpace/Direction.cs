@@ -1,0 +1,11 @@
+namespace AvatarParty.BoardSpace
+{
+    public enum Direction
+    {
+        NONE,
+        LEFT,
+        RIGHT,
+        UP,
+        DOWN
+    };
+}

@@ -1,0 +1,13 @@
+namespace AvatarParty.World
+{
+    public enum WorldMapObjectType
+    {
+        OBJECT,
+        PLAYER,
+        BOOMGATE,
+        ARROWSTICK,
+        ARROWSTICK1,
+        ARROWSTICK2,
+        ARROWSTICK3
+    }
+}
