@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using AvatarParty;
 using AvatarParty.Avatars;
-using AvatarParty.Elements;
 using AvatarParty.Misc;
 using AvatarParty.BoardSpace;
 using AvatarParty.Audio;

@@ -153,7 +153,7 @@ namespace AvatarParty.Game
             if (gamerTurnOrder.Count == 0) { return; }
             byte currentPlayerNumber = gamerTurnOrder.Dequeue();
             IPlayerData currentPlayer = PlayersData.get(currentPlayerNumber);
-            if (currentPlayer != null && currentPlayer.getPlayerType() == PlayerDataType.LOCAL_HOST)
+            if (currentPlayer != null && currentPlayer.getPlayerType() == PlayerType.LOCAL)
             {
                 OnlineMessageManager.writeMessageID(NetworkMessageID.SET_PLAYER_ON_PT);
                 OnlineMessageManager.writeData(currentPlayerNumber);    //player
@@ -315,7 +315,7 @@ namespace AvatarParty.Game
             {
                 for (int x = 0; x < PlayersData.players.Count; x++)
                 {
-                    if (PlayersData.players[x].getPlayerType() == PlayerDataType.LOCAL_HOST)
+                    if (PlayersData.players[x].getPlayerType() == PlayerType.LOCAL)
                     {
                         ButtonHandler button = PlayersData.players[x].getButtons();
 

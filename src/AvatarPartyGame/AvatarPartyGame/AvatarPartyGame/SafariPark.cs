@@ -1,7 +1,7 @@
 using System;
 using AvatarParty.World;
 using AvatarParty.BoardSpace;
-using AvatarParty.BoardSpace.BoardRenderer;
+using static AvatarParty.BoardSpace.BoardRenderer;
 
 namespace AvatarParty.Game
 {

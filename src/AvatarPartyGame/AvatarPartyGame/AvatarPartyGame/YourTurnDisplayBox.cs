@@ -3,7 +3,7 @@ using AvatarParty.Network;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using AvatarParty.Game;
-using AvatarParty.BoardSpace.BoardRenderer;
+using static AvatarParty.BoardSpace.BoardRenderer;
 
 namespace AvatarParty.Game
 {

@@ -375,7 +375,7 @@ namespace AvatarParty.Game
                 case State.GAME_END_MSG:
                     for (int i = 0; i < PlayersData.players.Count; i++)
                     {
-                        if (PlayersData.players[i].getPlayerType() == PlayerType.localPlayer &&
+                        if (PlayersData.players[i].getPlayerType() == PlayerType.LOCAL &&
                             PlayersData.players[i].getButtons() != null &&
                             PlayersData.players[i].getButtons().getIsAPressed())
                         {
