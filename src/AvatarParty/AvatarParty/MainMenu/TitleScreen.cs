@@ -128,11 +128,14 @@ namespace AvatarParty.MainMenu
 
             for (int i = 0; i < menus.Length; i++)
                 menus[i].Update();
+
+            updateAvatars(gameTime);
         }
 
         public static void Draw(SpriteBatch sb)
         {
             SkyboxScrollHandler.Draw(sb);
+            drawAvatars(sb);
 
             if (currentState == State.QUIT_AD)
             {
