@@ -1,8 +1,8 @@
 // Stand-in for XNA 4.0's Microsoft.Xna.Framework.Net: System Link and Xbox LIVE network sessions.
 // LIVE's matchmaking service is not rebuilt: sessions live inside this process, and each NetworkSession
 // object is one console's view of its session. Gamers, packets and events pass between those objects
-// for real, and events fire from Update as in XNA. The tests deliver game invites through the internal
-// DeliverInvite, which raises InviteAccepted.
+// for real, and events fire from Update as in XNA. A trial game can't play over Xbox LIVE: PlayerMatch
+// sessions refuse it. The tests deliver game invites through the internal DeliverInvite, which raises InviteAccepted.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -67,6 +67,7 @@ namespace Microsoft.Xna.Framework.Net
         public static NetworkSession Create(NetworkSessionType sessionType, IEnumerable<SignedInGamer> localGamers, int maxGamers,
             int privateGamerSlots, NetworkSessionProperties sessionProperties)
         {
+            checkLive(sessionType);
             lock (sync)
             {
                 NetworkSession session = new NetworkSession(null, sessionType, maxGamers);
@@ -84,6 +85,7 @@ namespace Microsoft.Xna.Framework.Net
         public static AvailableNetworkSessionCollection Find(NetworkSessionType sessionType, IEnumerable<SignedInGamer> localGamers,
             NetworkSessionProperties searchProperties)
         {
+            checkLive(sessionType);
             List<SignedInGamer> joiners = localGamers.ToList();
             lock (sync)
             {
@@ -95,6 +97,7 @@ namespace Microsoft.Xna.Framework.Net
 
         public static NetworkSession Join(AvailableNetworkSession availableSession)
         {
+            checkLive(availableSession.host.type);
             lock (sync)
             {
                 NetworkSession host = availableSession.host;
@@ -117,6 +120,12 @@ namespace Microsoft.Xna.Framework.Net
         {
             invitedSession = session.host;
             InviteAccepted?.Invoke(null, new InviteAcceptedEventArgs(invitee));
+        }
+
+        static void checkLive(NetworkSessionType sessionType)
+        {
+            if (sessionType == NetworkSessionType.PlayerMatch && Guide.IsTrialMode)
+                throw new InvalidOperationException("A trial game can't play over Xbox LIVE.");
         }
 
         static IEnumerable<SignedInGamer> signedInGamers()

@@ -146,7 +146,8 @@ namespace AvatarParty.Tests
         public void toTitle()
         {
             run(() => Game1.softReset());
-            Assert.True(waitFor(() => GameFlowHandler.currentState == GameFlowHandler.State.MAIN_MENU && field<object>(typeof(TitleScreen), "currentState").ToString() == "PRESS_START"));
+            Assert.True(waitFor(() => GameFlowHandler.currentState == GameFlowHandler.State.MAIN_MENU && !field<bool>(typeof(FadeToTitleScreenHandler), "isActive")
+                && field<object>(typeof(TitleScreen), "currentState").ToString() == "PRESS_START"));
         }
 
         // Reads a private static field of the game's own code.

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Net;
+using AvatarParty.Game;
+using AvatarParty.MainMenu;
+using AvatarParty.Network;
+using Xunit;
+
+namespace AvatarParty.Tests
+{
+    // The online jobs (10, 11): the game is one console, the test plays the other one in the same process.
+    public class OnlineJobTests
+    {
+        readonly GameHost host = GameHost.instance;
+
+        static string state(Type type) { return GameHost.field<object>(type, "currentState").ToString(); }
+        static bool menuOffers(string item)
+        {
+            MenuObject menu = TitleScreen.menus[TitleScreen.MENUMain];
+            return typeof(MenuObject).GetField("currentMenuState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu).ToString() == "INTERACTIVE" && menu.getSelected() == item;
+        }
+        static NetworkSession lobby() { return GameHost.field<NetworkSession>(typeof(NetworkPickerHandler), "joinedSession"); }
+
+        // The other console's gamer is signed in only while its session is made, so the game's join screen never sees it.
+        static SignedInGamer otherGamer()
+        {
+            SignedInGamer gamer = SignedInGamer.SignIn(PlayerIndex.Four, "OtherConsole", true, true, false);
+            SignedInGamer.SignOut(PlayerIndex.Four);
+            return gamer;
+        }
+
+        // From the title, with the full version on and a LIVE gamer on controller one; undone by leave().
+        void signInFullVersion()
+        {
+            host.toTitle();
+            host.run(() =>
+            {
+                Guide.FullVersionForTests = true;
+                SignedInGamer.SignIn(PlayerIndex.One, "Player", true, true, false);
+            });
+        }
+
+        void leave(NetworkSession other)
+        {
+            host.run(() =>
+            {
+                Guide.FullVersionForTests = false;
+                SignedInGamer.SignOut(PlayerIndex.One);
+                other?.Dispose();
+                lobby()?.Dispose();
+            });
+            host.toTitle();
+        }
+
+        [Fact]
+        public void onlineGameIsHostedPlayedAndEndsWhenTheOtherConsoleLeaves()
+        {
+            NetworkSession other = null;
+            try
+            {
+                signInFullVersion();
+                host.press(Buttons.Start);
+                Assert.True(host.waitFor(() => menuOffers("online"), 100)); // "Online Game" comes first when not in trial
+                host.press(Buttons.A);
+                Assert.True(host.waitFor(() => GameFlowHandler.currentState == GameFlowHandler.State.PLAYER_JOIN, 100));
+                host.press(Buttons.Start);                                // signed in and allowed online: no nag
+                Assert.True(host.waitFor(() => state(typeof(NetworkPickerHandler)) == "SHOW_SESSIONS", 300));
+                host.press(Buttons.X);                                    // create
+                Assert.True(host.waitFor(() => state(typeof(NetworkPickerHandler)) == "IN_CHAT" && lobby().IsHost, 100));
+                host.press(Buttons.Start);                                // alone in the lobby: no start
+                Assert.Equal(GameFlowHandler.State.NETWORK_PICKER, host.read(() => GameFlowHandler.currentState));
+
+                other = host.read(() =>
+                {
+                    SignedInGamer gamer = otherGamer();
+                    return NetworkSession.Join(NetworkSession.Find(NetworkSessionType.PlayerMatch, new[] { gamer }, null).Last()); // the newest: the game's
+                });
+                Assert.True(host.waitFor(() => lobby().AllGamers.Count == 2, 60));
+                host.press(Buttons.Start);                                // the host starts the game
+                Assert.True(host.waitFor(() => GameFlowHandler.currentState == GameFlowHandler.State.IN_GAME, 100));
+                Assert.Equal(new[] { PlayerType.LOCAL, PlayerType.REMOTE },
+                    host.read(() => PlayersData.players.ConvertAll(p => p.getPlayerType()).ToArray()));
+
+                PacketReader packet = new PacketReader();                 // the host's turn order reached the other console
+                NetworkGamer sender = null;
+                host.run(() => other.LocalGamers[0].ReceiveData(packet, out sender));
+                Assert.Equal("Player", sender.Gamertag);
+                Assert.Equal(NetworkMessageID.NEW_TURN_ORDER, (NetworkMessageID)packet.ReadInt32());
+                Assert.Equal(2, packet.ReadInt32());
+
+                host.run(() => other.Dispose());
+                Assert.True(host.waitFor(() => state(typeof(BoardGameLogic)) == "DISCONNECTED", 60));
+                Assert.StartsWith("You have been disconnected",
+                    host.read(() => GameHost.field<Queue<string>>(typeof(UIDialogBox), "stringsList").Peek()));
+                host.press(Buttons.A);
+                Assert.True(host.waitFor(() => GameFlowHandler.currentState == GameFlowHandler.State.MAIN_MENU && state(typeof(TitleScreen)) == "PRESS_START", 200));
+            }
+            finally
+            {
+                leave(other);
+            }
+        }
+
+        // A trial game can't join an invite over LIVE: it gets the same error as for a session that is gone.
+        [Theory]
+        [InlineData("open")]
+        [InlineData("gone")]
+        [InlineData("trial")]
+        public void acceptedInviteJoinsTheInvitingSessionOrSaysItIsGone(string invite)
+        {
+            NetworkSession inviter = null;
+            try
+            {
+                signInFullVersion();
+                host.run(() =>
+                {
+                    inviter = NetworkSession.Create(NetworkSessionType.PlayerMatch, new[] { otherGamer() }, 4, 0, null);
+                    NetworkSession.DeliverInvite(inviter, Gamer.SignedInGamers[PlayerIndex.One]);
+                    if (invite == "gone")
+                        inviter.Dispose();
+                    Guide.FullVersionForTests = invite != "trial";
+                });
+                host.press(Buttons.Start);                                // title -> join flow
+                Assert.True(host.waitFor(() => GameFlowHandler.currentState == GameFlowHandler.State.PLAYER_JOIN, 100));
+                host.press(Buttons.Start);
+                if (invite != "open")
+                {
+                    Assert.True(host.waitFor(() => state(typeof(NetworkPickerHandler)) == "JOIN_ERROR", 100));
+                    Assert.StartsWith("The session you were invited to is no longer", host.read(() => GameHost.field<string>(typeof(NetworkPickerHandler), "joinError")));
+                }
+                else
+                {
+                    Assert.True(host.waitFor(() => state(typeof(NetworkPickerHandler)) == "IN_CHAT", 100));
+                    Assert.Equal("OtherConsole Player", host.read(() => string.Join(" ", lobby().AllGamers.Select(g => g.Gamertag))));
+                }
+            }
+            finally
+            {
+                leave(inviter);
+            }
+        }
+    }
+}
