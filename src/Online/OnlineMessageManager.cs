@@ -21,6 +21,7 @@ namespace AvatarParty.Network
                 shutDown();
             }
             netSession = session;
+            messageBank = new IncomingMessages();
             if (session == null)
             {
                 isOnlineSession = false;
@@ -31,7 +32,6 @@ namespace AvatarParty.Network
             packetReader = new PacketReader();
             packetWriter = new PacketWriter();
 
-            messageBank = new IncomingMessages();
 
             session.GamerLeft += new EventHandler<GamerLeftEventArgs>(session_GamerLeft);
             session.SessionEnded += new EventHandler<NetworkSessionEndedEventArgs>(session_SessionEnded);

@@ -1,0 +1,81 @@
+using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using AvatarParty.MainMenu;
+using AvatarParty.Misc;
+using Xunit;
+
+namespace AvatarParty.Tests
+{
+    public class MenuAndUtilityTests
+    {
+        readonly GameHost host = GameHost.instance;
+
+        [Fact]
+        public void menuWrapsAroundAndSelectsTheHighlightedItem()
+        {
+            BoardTests.toTitle();
+            try
+            {
+                host.press(Buttons.Start);
+                MenuObject menu = host.read(() => TitleScreen.menus[TitleScreen.MENUMain]);
+                FieldInfo state = typeof(MenuObject).GetField("currentMenuState", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.True(host.waitFor(() => state.GetValue(menu).ToString() == "INTERACTIVE", 200));
+                Assert.Equal("play", host.read(menu.getSelected));
+                host.press(Buttons.DPadUp);
+                Assert.Equal("exit", host.read(menu.getSelected));
+                host.press(Buttons.DPadDown);
+                Assert.Equal("play", host.read(menu.getSelected));
+                host.press(Buttons.DPadUp);
+                host.press(Buttons.A);
+                Assert.Equal("QUIT_AD", GameHost.field<object>(typeof(TitleScreen), "currentState").ToString());
+            }
+            finally
+            {
+                BoardTests.toTitle();
+            }
+        }
+
+        [Theory]
+        [InlineData(1, "1st")]
+        [InlineData(2, "2nd")]
+        [InlineData(3, "3rd")]
+        [InlineData(4, "4th")]
+        [InlineData(11, "11th")]
+        [InlineData(13, "13th")]
+        [InlineData(22, "22nd")]
+        [InlineData(111, "111th")]
+        public void ordinalsTakeTheirEnglishSuffix(int number, string ordinal)
+        {
+            Assert.Equal(ordinal, StaticUtilities.numberToOrdinal(number));
+        }
+
+        [Fact]
+        public void shuffleMovesEveryValueToEveryPlace()
+        {
+            bool[,] seen = new bool[4, 4];
+            host.run(() =>
+            {
+                for (int i = 0; i < 400; i++)
+                {
+                    int[] values = { 0, 1, 2, 3 };
+                    StaticUtilities.fisherYatesShuffle(ref values);
+                    Assert.Equal(new[] { 0, 1, 2, 3 }, values.OrderBy(v => v));
+                    for (int place = 0; place < 4; place++)
+                        seen[values[place], place] = true;
+                }
+            });
+            Assert.All(seen.Cast<bool>(), Assert.True);
+        }
+
+        [Fact]
+        public void colourInterpolationBlendsEachChannel()
+        {
+            Color from = new Color(10, 200, 0, 255), to = new Color(30, 100, 255, 0);
+            Assert.Equal(from, StaticUtilities.colourInterpolation(from, to, 0f));
+            Assert.Equal(to, StaticUtilities.colourInterpolation(from, to, 1f));
+            Assert.Equal(new Color(15, 175, 64, 191), StaticUtilities.colourInterpolation(from, to, 0.25f));
+        }
+    }
+}
