@@ -32,7 +32,6 @@ namespace AvatarParty.Network
             packetReader = new PacketReader();
             packetWriter = new PacketWriter();
 
-
             session.GamerLeft += new EventHandler<GamerLeftEventArgs>(session_GamerLeft);
             session.SessionEnded += new EventHandler<NetworkSessionEndedEventArgs>(session_SessionEnded);
         }
