@@ -59,16 +59,6 @@ namespace AvatarParty.Tests
             Assert.True(runUntil(BoardRenderer.isTurnEnded));
         }
 
-        // At the title: host.toTitle() unless the game already waits there, as each soft reset costs a 50-frame fade.
-        internal static void toTitle()
-        {
-            GameHost host = GameHost.instance;
-            if (!host.read(() => GameFlowHandler.currentState == GameFlowHandler.State.MAIN_MENU &&
-                                 !GameHost.field<bool>(typeof(FadeToTitleScreenHandler), "isActive") &&
-                                 GameHost.field<object>(typeof(TitleScreen), "currentState").ToString() == "PRESS_START"))
-                host.toTitle();
-        }
-
         // Back to the title, with the game's players, dice and dialogs cleared.
         internal static void endGame()
         {
@@ -79,13 +69,13 @@ namespace AvatarParty.Tests
                 BoardGameLogic.playersQueueReset();
                 PlayersData.reset();
             });
-            toTitle();
+            GameHost.instance.toTitle();
         }
 
         [Fact]
         public void volcanoTrenchLeadsFromStartToFinish()
         {
-            toTitle();
+            GameHost.instance.toTitle();
             try
             {
                 host.run(() =>
@@ -128,7 +118,7 @@ namespace AvatarParty.Tests
         [InlineData(14, 19, -5, 11, 18)] // a move back stops at the start
         public void landingMovesThePlayerAsTheSpaceSays(int fromX, int fromY, int roll, int toX, int toY)
         {
-            toTitle();
+            GameHost.instance.toTitle();
             try
             {
                 Point at = host.read(() =>
@@ -157,7 +147,7 @@ namespace AvatarParty.Tests
         [Fact]
         public void diceSpacesMoveByWhatIsRolled()
         {
-            toTitle();
+            GameHost.instance.toTitle();
             try
             {
                 host.run(() =>
@@ -191,7 +181,7 @@ namespace AvatarParty.Tests
         [Fact]
         public void arrowStickGoesOnForThreeOrLessElseTurns()
         {
-            toTitle();
+            GameHost.instance.toTitle();
             try
             {
                 IPlayerData player = host.read(() => newGame(1)[0]);
@@ -220,7 +210,7 @@ namespace AvatarParty.Tests
         [Fact]
         public void warpSwapsPlacesWithAnotherPlayer()
         {
-            toTitle();
+            GameHost.instance.toTitle();
             try
             {
                 host.run(() =>

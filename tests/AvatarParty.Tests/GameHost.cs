@@ -142,12 +142,21 @@ namespace AvatarParty.Tests
             press(PlayerIndex.One, buttons);
         }
 
-        // Back to "Press START", as the game's own soft reset takes it there.
+        // Back to "Press START", as the game's own soft reset takes it there, unless the game already waits there.
         public void toTitle()
         {
+            Func<bool> atTitle = () => GameFlowHandler.currentState == GameFlowHandler.State.MAIN_MENU && !field<bool>(typeof(FadeToTitleScreenHandler), "isActive")
+                && state(typeof(TitleScreen)) == "PRESS_START";
+            if (read(atTitle))
+                return;
             run(() => Game1.softReset());
-            Assert.True(waitFor(() => GameFlowHandler.currentState == GameFlowHandler.State.MAIN_MENU && !field<bool>(typeof(FadeToTitleScreenHandler), "isActive")
-                && field<object>(typeof(TitleScreen), "currentState").ToString() == "PRESS_START"));
+            Assert.True(waitFor(atTitle));
+        }
+
+        // The name of the state a handler of the game is in.
+        public static string state(Type type)
+        {
+            return field<object>(type, "currentState").ToString();
         }
 
         // Reads a private static field of the game's own code.

@@ -14,6 +14,7 @@ using AvatarParty.Game;
 using AvatarParty.MainMenu;
 using AvatarParty.Network;
 using Xunit;
+using static AvatarParty.Tests.GameHost;
 
 namespace AvatarParty.Tests
 {
@@ -289,11 +290,6 @@ namespace AvatarParty.Tests
         }
 
         /* What the game shows (read on the game's thread) */
-
-        static string state(Type type)
-        {
-            return GameHost.field<object>(type, "currentState").ToString();
-        }
 
         static bool titleIs(string s) { return state(typeof(TitleScreen)) == s; }
 

@@ -15,7 +15,7 @@ namespace AvatarParty.Tests
         [Fact]
         public void menuWrapsAroundAndSelectsTheHighlightedItem()
         {
-            BoardTests.toTitle();
+            host.toTitle();
             try
             {
                 host.press(Buttons.Start);
@@ -29,11 +29,11 @@ namespace AvatarParty.Tests
                 Assert.Equal("play", host.read(menu.getSelected));
                 host.press(Buttons.DPadUp);
                 host.press(Buttons.A);
-                Assert.Equal("QUIT_AD", GameHost.field<object>(typeof(TitleScreen), "currentState").ToString());
+                Assert.Equal("QUIT_AD", GameHost.state(typeof(TitleScreen)));
             }
             finally
             {
-                BoardTests.toTitle();
+                host.toTitle();
             }
         }
 

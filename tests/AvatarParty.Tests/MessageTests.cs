@@ -49,7 +49,7 @@ namespace AvatarParty.Tests
         // Runs the test on the game's thread with two consoles; then ends the session and signs the gamers out.
         void withConsoles(Action<TwoConsoles> test)
         {
-            BoardTests.toTitle();
+            host.toTitle();
             TwoConsoles consoles = null;
             try
             {
@@ -71,7 +71,7 @@ namespace AvatarParty.Tests
                     BoardGameLogic.playersQueueReset();
                     PlayersData.reset();
                 });
-                BoardTests.toTitle();
+                host.toTitle();
             }
         }
 
@@ -158,12 +158,12 @@ namespace AvatarParty.Tests
                 {
                     consoles.send(NetworkMessageID.NEW_QUESTION, q[0], (byte)q[1], (byte)q[2], (byte)q[3], (byte)q[4]);
                     TriviaQuestion.setNewQuestion();
-                    Assert.Equal("WAIT_FOR_NETWORK_Q", GameHost.field<object>(typeof(TriviaQuestion), "currentState").ToString());
+                    Assert.Equal("WAIT_FOR_NETWORK_Q", GameHost.state(typeof(TriviaQuestion)));
                 }
 
                 consoles.send(NetworkMessageID.NEW_QUESTION, last, (byte)3, (byte)2, (byte)1, (byte)0);
                 TriviaQuestion.setNewQuestion();
-                Assert.Equal("SHOWING_Q", GameHost.field<object>(typeof(TriviaQuestion), "currentState").ToString());
+                Assert.Equal("SHOWING_Q", GameHost.state(typeof(TriviaQuestion)));
                 Assert.Equal(last, GameHost.field<int>(typeof(TriviaQuestion), "currentQ"));
                 Assert.Equal(new[] { 3, 2, 1, 0 }, GameHost.field<int[]>(typeof(TriviaQuestion), "currentAnswers"));
             });

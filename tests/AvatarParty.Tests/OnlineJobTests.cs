@@ -10,6 +10,7 @@ using AvatarParty.Game;
 using AvatarParty.MainMenu;
 using AvatarParty.Network;
 using Xunit;
+using static AvatarParty.Tests.GameHost;
 
 namespace AvatarParty.Tests
 {
@@ -18,7 +19,6 @@ namespace AvatarParty.Tests
     {
         readonly GameHost host = GameHost.instance;
 
-        static string state(Type type) { return GameHost.field<object>(type, "currentState").ToString(); }
         static bool menuOffers(string item)
         {
             MenuObject menu = TitleScreen.menus[TitleScreen.MENUMain];

@@ -26,7 +26,7 @@ namespace AvatarParty.Tests
         [InlineData(8, NetworkMessageID.DICE_1, false, false)]
         public void computerPlayersRollByThemselvesRubberBandedWhenFarBehind(int behind, NetworkMessageID dice, bool canRubberBand, bool banded)
         {
-            BoardTests.toTitle();
+            host.toTitle();
             try
             {
                 host.run(() =>
@@ -65,7 +65,7 @@ namespace AvatarParty.Tests
 
         static string triviaState()
         {
-            return GameHost.field<object>(typeof(TriviaQuestion), "currentState").ToString();
+            return GameHost.state(typeof(TriviaQuestion));
         }
 
         // Player one's turn, about to answer.
@@ -81,7 +81,7 @@ namespace AvatarParty.Tests
         [Fact]
         public void eachAnswerButtonPicksItsAnswer()
         {
-            BoardTests.toTitle();
+            host.toTitle();
             try
             {
                 // The game itself runs the question, as in a turn: it reads the controller and updates the question each frame.
@@ -120,7 +120,7 @@ namespace AvatarParty.Tests
         [Fact]
         public void tooLateIsAWrongAnswer()
         {
-            BoardTests.toTitle();
+            host.toTitle();
             try
             {
                 host.run(() =>
@@ -144,7 +144,7 @@ namespace AvatarParty.Tests
         [Fact]
         public void everyTurnShufflesEachPlayerIntoTheOrderOnce()
         {
-            BoardTests.toTitle();
+            host.toTitle();
             try
             {
                 host.run(() =>
@@ -173,7 +173,7 @@ namespace AvatarParty.Tests
         [Fact]
         public void finishingEndsTheGamePlacingPlayersBySpacesToGo()
         {
-            BoardTests.toTitle();
+            host.toTitle();
             try
             {
                 host.run(() =>
