@@ -137,7 +137,12 @@ namespace Microsoft.Xna.Framework.Net
 
         bool isOpenTo(int joiners)
         {
-            return !IsDisposed && !gameStarted && members.Sum(m => m.localGamers.Count) + joiners <= maxGamers;
+            return !IsDisposed && !gameStarted && gamerCount() + joiners <= maxGamers;
+        }
+
+        internal int gamerCount()
+        {
+            return members.Sum(m => m.localGamers.Count);
         }
 
         // Adds this console to the session: its gamers join every member's AllGamers, and it sees everyone already there.
@@ -241,7 +246,7 @@ namespace Microsoft.Xna.Framework.Net
             this.host = host;
             this.joiners = joiners;
             HostGamertag = host.LocalGamers[0].Gamertag;
-            CurrentGamerCount = host.AllGamers.Count;
+            CurrentGamerCount = host.gamerCount();
         }
 
         public string HostGamertag { get; private set; }
