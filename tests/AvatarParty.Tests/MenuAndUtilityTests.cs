@@ -1,6 +1,9 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using AvatarParty.MainMenu;
 using AvatarParty.Misc;
@@ -35,6 +38,36 @@ namespace AvatarParty.Tests
             {
                 host.toTitle();
             }
+        }
+
+        // Buy Now's checks for a signed in gamer: each failed check is reported; past them the marketplace opens and buys nothing.
+        [Theory]
+        [InlineData(false, false, "You are not connected to Xbox LIVE.")]
+        [InlineData(true, false, "Your gamertag is not allowed to purchase content.")]
+        [InlineData(true, true, "Guide: marketplace for One")]
+        public void buyNowChecksTheGamerBeforeTheMarketplace(bool signedInToLive, bool allowPurchase, string shown)
+        {
+            TextWriter console = Console.Out;
+            StringWriter guide = new StringWriter();
+            try
+            {
+                Console.SetOut(guide);
+                host.run(() =>
+                {
+                    SignedInGamer.SignIn(PlayerIndex.One, "Buyer", signedInToLive, true, allowPurchase);
+                    ControllerHandler.players[0] = new ButtonHandler(PlayerIndex.One);
+                    TrialPurchaser.Reset();
+                    for (int i = 0; i < 10 && !TrialPurchaser.isDone(); i++)
+                        TrialPurchaser.Update();
+                });
+            }
+            finally
+            {
+                Console.SetOut(console);
+                host.run(() => SignedInGamer.SignOut(PlayerIndex.One));
+            }
+            Assert.Contains(shown, guide.ToString());
+            Assert.True(host.read(() => TrialPurchaser.isDone() && GameFlowHandler.inTrial()));
         }
 
         [Theory]
