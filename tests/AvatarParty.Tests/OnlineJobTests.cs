@@ -106,6 +106,30 @@ namespace AvatarParty.Tests
             }
         }
 
+        // Going online, a joined player who can't (here a guest, not signed in) is nagged; its B drops it out and the rest go on.
+        [Fact]
+        public void onlineJoinNagsAGuestUntilItDropsOut()
+        {
+            try
+            {
+                signInFullVersion();
+                host.press(Buttons.Start);
+                Assert.True(host.waitFor(() => menuOffers("online"), 100));
+                host.press(Buttons.A);
+                Assert.True(host.waitFor(() => GameFlowHandler.currentState == GameFlowHandler.State.PLAYER_JOIN, 100));
+                host.press(PlayerIndex.Two, Buttons.A);
+                host.press(Buttons.Start);
+                Assert.Equal("SIGNIN_NAG", host.read(() => state(typeof(PlayerSigninHandler))));
+                Assert.Equal("You must be signed in to play online sessions.", host.read(() => field<string>(typeof(PlayerSigninHandler), "onlineStragglerError")));
+                host.press(PlayerIndex.Two, Buttons.B);
+                Assert.True(host.waitFor(() => GameFlowHandler.currentState == GameFlowHandler.State.NETWORK_PICKER, 20));
+            }
+            finally
+            {
+                leave(null);
+            }
+        }
+
         // A trial game can't join an invite over LIVE: it gets the same error as for a session that is gone.
         [Theory]
         [InlineData("open")]
