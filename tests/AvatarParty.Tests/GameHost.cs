@@ -153,6 +153,12 @@ namespace AvatarParty.Tests
             Assert.True(waitFor(atTitle));
         }
 
+        // Whether a menu has finished moving on and takes the player's buttons.
+        public static bool menuReady(MenuObject menu)
+        {
+            return typeof(MenuObject).GetField("currentMenuState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu).ToString() == "INTERACTIVE";
+        }
+
         // The name of the state a handler of the game is in.
         public static string state(Type type)
         {

@@ -222,7 +222,7 @@ namespace AvatarParty.Tests
             startOfflineGame();
             try
             {
-                Func<bool> pauseReady = () => BoardGameLogic.pausedButtonHandler != null && get(GameHost.field<object>(typeof(BoardGameLogic), "pauseMenu"), "currentMenuState").ToString() == "INTERACTIVE";
+                Func<bool> pauseReady = () => BoardGameLogic.pausedButtonHandler != null && GameHost.menuReady(GameHost.field<MenuObject>(typeof(BoardGameLogic), "pauseMenu"));
                 host.press(Buttons.Start);
                 Assert.True(host.waitFor(pauseReady, 50));
                 host.press(Buttons.A);
@@ -297,7 +297,7 @@ namespace AvatarParty.Tests
 
         static bool menuReady(int menu)
         {
-            return get(TitleScreen.menus[menu], "currentMenuState").ToString() == "INTERACTIVE";
+            return GameHost.menuReady(TitleScreen.menus[menu]);
         }
 
         // The number on the dice beside the main menu.

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -23,8 +22,7 @@ namespace AvatarParty.Tests
             {
                 host.press(Buttons.Start);
                 MenuObject menu = host.read(() => TitleScreen.menus[TitleScreen.MENUMain]);
-                FieldInfo state = typeof(MenuObject).GetField("currentMenuState", BindingFlags.NonPublic | BindingFlags.Instance);
-                Assert.True(host.waitFor(() => state.GetValue(menu).ToString() == "INTERACTIVE", 200));
+                Assert.True(host.waitFor(() => GameHost.menuReady(menu), 200));
                 Assert.Equal("play", host.read(menu.getSelected));
                 host.press(Buttons.DPadUp);
                 Assert.Equal("exit", host.read(menu.getSelected));

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -22,7 +21,7 @@ namespace AvatarParty.Tests
         static bool menuOffers(string item)
         {
             MenuObject menu = TitleScreen.menus[TitleScreen.MENUMain];
-            return typeof(MenuObject).GetField("currentMenuState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu).ToString() == "INTERACTIVE" && menu.getSelected() == item;
+            return menuReady(menu) && menu.getSelected() == item;
         }
         static NetworkSession lobby() { return GameHost.field<NetworkSession>(typeof(NetworkPickerHandler), "joinedSession"); }
 
