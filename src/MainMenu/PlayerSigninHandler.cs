@@ -391,6 +391,7 @@ namespace AvatarParty.MainMenu
 
             if (maxComPlayers == 0)
             {
+                PlayerSigninHandler.currentComPlayers = 0;
                 PlayerSigninHandler.goToGame();
                 return;
             }

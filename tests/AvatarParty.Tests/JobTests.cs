@@ -155,6 +155,15 @@ namespace AvatarParty.Tests
                 Assert.True(host.waitFor(() => GameFlowHandler.currentState == GameFlowHandler.State.IN_GAME, 100));
                 Assert.Equal(new[] { "LOCAL Player 1", "LOCAL Player 2", "CPU Computer" },
                     host.read(() => PlayersData.players.Select(p => p.getPlayerType() + " " + p.getGamertag()).ToArray()));
+
+                // Four players leave no room for a computer: START goes straight into the game, without the last one's computer.
+                host.toTitle();
+                toJoinScreen();
+                foreach (PlayerIndex i in new[] { PlayerIndex.Two, PlayerIndex.Three, PlayerIndex.Four })
+                    host.press(i, Buttons.A);
+                host.press(Buttons.Start);
+                Assert.True(host.waitFor(() => GameFlowHandler.currentState == GameFlowHandler.State.IN_GAME, 100));
+                Assert.Equal(new[] { "LOCAL", "LOCAL", "LOCAL", "LOCAL" }, host.read(() => PlayersData.players.Select(p => p.getPlayerType().ToString()).ToArray()));
             }
             finally
             {
