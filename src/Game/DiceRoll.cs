@@ -221,9 +221,9 @@ namespace AvatarParty.Game
                 return;
             }
 
-            int currentDiceTotal = currentPlayer.gameData.spacesToGo;
+            int spacesToGo = currentPlayer.gameData.spacesToGo;
             // Don't count dice if already at the end
-            if (currentDiceTotal <= 0)
+            if (spacesToGo <= 0)
             {
                 return;
             }
@@ -237,7 +237,7 @@ namespace AvatarParty.Game
                 }
             }
 
-            int diff = currentDiceTotal - lowest;
+            int diff = spacesToGo - lowest;
             if (diff >= 8)
             {
                 currentDice.value = (byte) StaticUtilities.getRNG().Next(4, 7);

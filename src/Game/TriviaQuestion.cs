@@ -70,7 +70,7 @@ namespace AvatarParty.Game
         {
             if (currentAnswers == null)
             {
-                currentAnswers = new int[4];
+                currentAnswers = new int[QList.ANSWERS_PER_Q];
                 for (int i = 0; i < currentAnswers.Length; i++)
                     currentAnswers[i] = i;
             }
@@ -282,7 +282,7 @@ namespace AvatarParty.Game
                                 bool isCorrect = StaticUtilities.getRNG().Next(10) < 5;
                                 do
                                 {
-                                    selectedAnswer = StaticUtilities.getRNG().Next(4);
+                                    selectedAnswer = StaticUtilities.getRNG().Next(QList.ANSWERS_PER_Q);
                                 }
                                 while (currentAnswers[selectedAnswer] == 0);
 
@@ -317,8 +317,8 @@ namespace AvatarParty.Game
 
         public static void drawAnswerString(SpriteBatch sb, int answerIndex, Vector2 centerPt)
         {
-            int currentQ = QList.getIndexForQuestion(TriviaQuestion.currentQ);
-            int strIndex = currentQ + currentAnswers[answerIndex] + 1;
+            int questionIndex = QList.getIndexForQuestion(TriviaQuestion.currentQ);
+            int strIndex = questionIndex + currentAnswers[answerIndex] + 1;
             Vector2 strSize = FontHandler.smallText.MeasureString(QList.questions[strIndex]);
             sb.DrawString(FontHandler.smallText, QList.questions[strIndex],
                     new Vector2(centerPt.X - (strSize.X / 2), centerPt.Y),

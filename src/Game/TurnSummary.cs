@@ -186,29 +186,29 @@ namespace AvatarParty.Game
                 PlayersData.players[i].gameData.spacesToGoString = PlayersData.players[i].gameData.spacesToGo.ToString();
             }
             //also see who's winning
-            int backIndex = -1;
-            int frontIndex = -1;
+            int leaderIndex = -1;
+            int lastPlaceIndex = -1;
             int lowestNumber = int.MaxValue;
             int highestNumber = 0;
             for (int i = 0; i < PlayersData.players.Count; i++)
             {
                 if (PlayersData.players[i].gameData.spacesToGo > highestNumber)
                 {
-                    frontIndex = i;
+                    lastPlaceIndex = i;
                     highestNumber = PlayersData.players[i].gameData.spacesToGo;
                 }
                 else if (PlayersData.players[i].gameData.spacesToGo == highestNumber)
                 {
-                    frontIndex = -1; //quick null check.
+                    lastPlaceIndex = -1; //quick null check.
                 }
                 if (PlayersData.players[i].gameData.spacesToGo < lowestNumber)
                 {
-                    backIndex = i;
+                    leaderIndex = i;
                     lowestNumber = PlayersData.players[i].gameData.spacesToGo;
                 }
                 else if (PlayersData.players[i].gameData.spacesToGo == lowestNumber)
                 {
-                    backIndex = -1; //quick null check.
+                    leaderIndex = -1; //quick null check.
                 }
             }
             //on the first turn, no one is yet "winning" or "loosing" so they get settled in.
@@ -218,9 +218,9 @@ namespace AvatarParty.Game
                 if (avatar != null)
                 {
                     avatar.setFacialExpression(null);
-                    if (turnCounter > 1 && i == backIndex)
+                    if (turnCounter > 1 && i == leaderIndex)
                     {
-                        //otherwise, happy and walking is what backIndex gets
+                        //otherwise, happy and walking is what leaderIndex gets
                         avatar.setAnimation(CustomAnimationsList.getWalkCycle());
                         AvatarExpression fe = new AvatarExpression();
                         fe.LeftEye = fe.RightEye = AvatarEye.Laughing;
@@ -228,7 +228,7 @@ namespace AvatarParty.Game
                         fe.Mouth = AvatarMouth.Laughing;
                         avatar.setFacialExpression(fe);
                     }
-                    else if (turnCounter > 1 && i == frontIndex)
+                    else if (turnCounter > 1 && i == lastPlaceIndex)
                     {
                         avatar.setAnimation(new AvatarAnimation(avatar.getGender() == AvatarBodyType.Male ? AvatarAnimationPreset.MaleLaugh : AvatarAnimationPreset.FemaleLaugh));
                     }

@@ -102,9 +102,9 @@ namespace AvatarParty.Game
                 return;
             }
 
-            bool fl = (animationFrame % 30) < 15;
+            bool showArrow = (animationFrame % 30) < 15;
             UITextBox.Draw(sb, new Rectangle(drawLocation.X, drawLocation.Y, 750, 120), new Color(20, 30, 100), new Color(190, 190, 190));
-            if(fl)
+            if(showArrow)
             {
                 sb.Draw(WorldSpriteHashtable.GetSprite("dialog-arrow"), new Rectangle(drawLocation.X + 700, drawLocation.Y + 108, 30, 18), Color.White);
             }            

@@ -20,7 +20,7 @@ namespace AvatarParty.Game
             pieData = new Color[timerWidth * timerHeight];
             circleCutoutEffect = contentMan.Load<Effect>("CircleCutout");
             circleCutoutEffect.Parameters["circleCentrePoint"].SetValue(new Vector2(0.5f, 0.5f));
-            circleCutoutEffect.Parameters["pixelSize"].SetValue((1f / (float)timerWidth));
+            circleCutoutEffect.Parameters["pixelSize"].SetValue(1f / timerWidth);
             circleCutoutEffect.Parameters["innerCircleRadius"].SetValue(0f);
             circleCutoutEffect.Parameters["outerCircleRadius"].SetValue(0.45f);
         }

@@ -73,9 +73,9 @@ namespace AvatarParty.Game
         {
             sb.Draw(WorldSpriteHashtable.GetSprite("avatarshadow"), new Rectangle(drawBounds.X - 10, drawBounds.Y + 85, 120, 40), Color.Black);
 
-            int shadowRot = (int)(300.0f * Math.Cos(gateRotation));
+            int shadowLength = (int)(300.0f * Math.Cos(gateRotation));
 
-            sb.Draw(WorldSpriteHashtable.GetSprite("avatarshadow"), new Rectangle(drawBounds.X + 30, drawBounds.Y + 95, shadowRot + 30, 20), Color.Black);
+            sb.Draw(WorldSpriteHashtable.GetSprite("avatarshadow"), new Rectangle(drawBounds.X + 30, drawBounds.Y + 95, shadowLength + 30, 20), Color.Black);
             sb.Draw(WorldSpriteHashtable.GetSprite("boomgate1"), new Rectangle(drawBounds.X + 58, drawBounds.Y + 15, 341, 44), null, Color.White, gateRotation, new Vector2(58, 15), SpriteEffects.None, 0);
             sb.Draw(WorldSpriteHashtable.GetSprite("boomgate2"), new Rectangle(drawBounds.X + 58, drawBounds.Y + 15, 55, 102), null, Color.White, 0, new Vector2(28, 9), SpriteEffects.None, 0);
         }

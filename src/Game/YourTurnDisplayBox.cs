@@ -144,7 +144,7 @@ namespace AvatarParty.Game
 
             if (currentState == State.WAIT_INPUT && showAButton)
             {
-                sb.Draw(WorldSpriteHashtable.GetSprite(@"button-a"), new Rectangle(910 + xOffset, 330, ANIMATION_LENGTH, ANIMATION_LENGTH), Color.White);
+                sb.Draw(WorldSpriteHashtable.GetSprite(@"button-a"), new Rectangle(910 + xOffset, 330, 40, 40), Color.White);
             }
         }
 
