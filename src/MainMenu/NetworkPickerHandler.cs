@@ -40,7 +40,7 @@ namespace AvatarParty.MainMenu
         static Object sessionListLock = new Object();
         static int sessionListOffset;
         static int selectedIndex;
-        static string currentSelectedSession = null;
+        static string currentSelectedHostTag = null;
 
         static NetworkSession joinedSession;
 
@@ -230,7 +230,7 @@ namespace AvatarParty.MainMenu
                 //convert from session tag index to selectedIndex
                 for (int i = 0; i < sessionList.Count; ++i)
                 {
-                    if (sessionList[i].session.HostGamertag == currentSelectedSession)
+                    if (sessionList[i].session.HostGamertag == currentSelectedHostTag)
                     {
                         selectedIndex = i;
                         break;
@@ -257,10 +257,10 @@ namespace AvatarParty.MainMenu
         {
             if (sessionList == null || sessionList.Count == 0)
             {
-                currentSelectedSession = null;
+                currentSelectedHostTag = null;
                 return;
             }
-            currentSelectedSession = sessionList[selectedIndex].session.HostGamertag;
+            currentSelectedHostTag = sessionList[selectedIndex].session.HostGamertag;
         }
 
         private static void leaveChat()
@@ -342,8 +342,8 @@ namespace AvatarParty.MainMenu
                         else
                         {
                             //choice box
-                            int t = selectedIndex - sessionListOffset;
-                            UITextBox.Draw(sb, new Rectangle(160, 160 + 50 * t, 580, 40), new Color(0, 0, 0));
+                            int selectedRow = selectedIndex - sessionListOffset;
+                            UITextBox.Draw(sb, new Rectangle(160, 160 + 50 * selectedRow, 580, 40), new Color(0, 0, 0));
                             for (int i = 0; i < sessionsPerPage; ++i)
                             {
                                 int j = i + sessionListOffset;
@@ -601,10 +601,10 @@ namespace AvatarParty.MainMenu
                 {
                     try
                     {
-                        AvailableNetworkSessionCollection netSession;
+                        AvailableNetworkSessionCollection availableSessions;
                         lock (createNetSessionLock)
                         {
-                            netSession = NetworkSession.Find(netSessionType, localGamers, null);
+                            availableSessions = NetworkSession.Find(netSessionType, localGamers, null);
                             lock (sessionListLock)
                             {
                                 if (sessionList == null)
@@ -613,9 +613,9 @@ namespace AvatarParty.MainMenu
                                 }
 
                                 sessionList.Clear();
-                                for (int i = 0; i < netSession.Count; ++i)
+                                for (int i = 0; i < availableSessions.Count; ++i)
                                 {
-                                    sessionList.Add(new NetSessionInfo(netSession[i], netSession[i].CurrentGamerCount.ToString() + " / " + maxGamers.ToString()));
+                                    sessionList.Add(new NetSessionInfo(availableSessions[i], availableSessions[i].CurrentGamerCount.ToString() + " / " + maxGamers.ToString()));
                                 }
                             }
                         }

@@ -35,7 +35,7 @@ namespace AvatarParty.MainMenu
 
         public static void reset(bool online)
         {
-            PlayerSigninHandler.joinedGamers = new JoinedGamer[4];
+            PlayerSigninHandler.joinedGamers = new JoinedGamer[ButtonHandler.MAX_LOCAL_PLAYERS];
 
             PlayerSigninHandler.currentState = State.FADE_IN;
 
@@ -279,7 +279,7 @@ namespace AvatarParty.MainMenu
         {
             Matrix world = Matrix.CreateRotationY(MathHelper.Pi) * Matrix.CreateTranslation(0f, -0.8f, -3.55f);
 
-            float offsetX = 0f - (AVATAR_SPACING * (joinedGamers.Length - 1) / 2.0f);
+            float offsetX = -(AVATAR_SPACING * (joinedGamers.Length - 1) / 2.0f);
 
             for (int i = 0; i < joinedGamers.Length; i++)
             {
