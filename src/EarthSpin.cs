@@ -142,7 +142,7 @@ namespace AvatarParty
         private static float cameraRotation = 0;
         public static void Draw(SpriteBatch sb)
         {
-            sb.Draw(WorldSpriteHashtable.GetSprite("starfield"), new Rectangle(0, 0, 1280, 720), Color.White);
+            sb.Draw(WorldSpriteHashtable.GetSprite("starfield"), new Rectangle(0, 0, Game1.screenWidth, Game1.screenHeight), Color.White);
 
             sb.End();
             sb.Begin(SpriteSortMode.Deferred, BlendState.Additive);

@@ -84,8 +84,8 @@ namespace AvatarParty
         protected override void Initialize()
         {
             //Set the properties of the graphicsDeviceManager before it executes
-            graphics.PreferredBackBufferHeight = 720;
-            graphics.PreferredBackBufferWidth = 1280;
+            graphics.PreferredBackBufferHeight = screenHeight;
+            graphics.PreferredBackBufferWidth = screenWidth;
             graphics.IsFullScreen = false;
             graphics.ApplyChanges();
 

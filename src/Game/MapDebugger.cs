@@ -28,8 +28,8 @@ namespace AvatarParty.Game
 
         public static void Draw(SpriteBatch sb)
         {
-            int stWidth = (int)(1280 * scaleFactor);
-            int stHeight = (int)(720 * scaleFactor);
+            int stWidth = (int)(Game1.screenWidth * scaleFactor);
+            int stHeight = (int)(Game1.screenHeight * scaleFactor);
 
             for (int x = 0; x < texesWidth; ++x)
             {
@@ -44,11 +44,11 @@ namespace AvatarParty.Game
         {
             if (offscreenTex == null)
             {
-                offscreenTex = new RenderTarget2D(sb.GraphicsDevice, 1280, 720);
+                offscreenTex = new RenderTarget2D(sb.GraphicsDevice, Game1.screenWidth, Game1.screenHeight);
                 offscreenTexes = new RenderTarget2D[texesWidth * texesHeight];
                 for (int i = 0; i < offscreenTexes.Length; ++i)
                 {
-                    offscreenTexes[i] = new RenderTarget2D(sb.GraphicsDevice, 1280, 720);
+                    offscreenTexes[i] = new RenderTarget2D(sb.GraphicsDevice, Game1.screenWidth, Game1.screenHeight);
                 }
             }
 
@@ -56,7 +56,7 @@ namespace AvatarParty.Game
             {
                 for (int y = 0; y < texesHeight; ++y)
                 {
-                    map.moveCameraTo(zeroOffset.X + x * 1280, zeroOffset.Y + y * 720);
+                    map.moveCameraTo(zeroOffset.X + x * Game1.screenWidth, zeroOffset.Y + y * Game1.screenHeight);
                     sb.GraphicsDevice.SetRenderTarget(offscreenTexes[y * texesWidth + x]);
                     sb.Begin();
                     map.Draw(sb);

@@ -346,7 +346,7 @@ namespace AvatarParty.Game
 
             // Background image
             sb.Draw(WorldSpriteHashtable.GetSprite("triviabackdrop"),
-                    new Rectangle(0, 0, 1280, 437), Color.Black);
+                    new Rectangle(0, 0, Game1.screenWidth, 437), Color.Black);
 
             // Question rectangle top
             UITextBox.Draw(sb, new Rectangle(150, 60, 980, 110), new Color(70, 110, 70));

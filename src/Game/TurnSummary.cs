@@ -391,7 +391,7 @@ namespace AvatarParty.Game
 
         public static void Draw(SpriteBatch sb)
         {
-            sb.Draw(WorldSpriteHashtable.GetSprite("summarybg"), new Rectangle(0, 0, 1280, 720), Color.White);
+            sb.Draw(WorldSpriteHashtable.GetSprite("summarybg"), new Rectangle(0, 0, Game1.screenWidth, Game1.screenHeight), Color.White);
             
             if (TurnSummary.currentState == State.INTRO ||
                 TurnSummary.currentState == State.BEFORE_DONE)

@@ -35,7 +35,7 @@ namespace AvatarParty.Game
             for (int i = 0; i < sparks.Length; i++)
             {
                 sparks[i] = makeNewSpark();
-                sparks[i].Y = rng.Next(720);
+                sparks[i].Y = rng.Next(Game1.screenHeight);
             }
         }
 
@@ -44,8 +44,8 @@ namespace AvatarParty.Game
             return new Spark()
             {
                 frame = 0,
-                Y = 720,
-                X = rng.Next(1280),
+                Y = Game1.screenHeight,
+                X = rng.Next(Game1.screenWidth),
                 Yspeed = (float)((rng.NextDouble() * 4.5) + 0.5),
                 waveAmplitude = (float)((rng.NextDouble() * 30) + 3),
                 waveSpeed = (float)((rng.NextDouble() * 20) + 8),
@@ -86,7 +86,7 @@ namespace AvatarParty.Game
                 for (int i = 0; i < sparks.Length; i++)
                 {
                     sparks[i] = makeNewSpark();
-                    sparks[i].Y = rng.Next(720);
+                    sparks[i].Y = rng.Next(Game1.screenHeight);
                 }
 
                 return;
@@ -108,16 +108,16 @@ namespace AvatarParty.Game
                 else if (cameraXdiff > 0 && sparks[i].realX < -30)
                 {
                     sparks[i] = makeNewSpark();
-                    sparks[i].X = 1280;
-                    sparks[i].Y = rng.Next(720);
+                    sparks[i].X = Game1.screenWidth;
+                    sparks[i].Y = rng.Next(Game1.screenHeight);
                 }
-                else if (cameraXdiff < 0 && sparks[i].realX > 1280)
+                else if (cameraXdiff < 0 && sparks[i].realX > Game1.screenWidth)
                 {
                     sparks[i] = makeNewSpark();
                     sparks[i].X = -10;
-                    sparks[i].Y = rng.Next(720);
+                    sparks[i].Y = rng.Next(Game1.screenHeight);
                 }
-                else if (cameraYdiff != 0 && sparks[i].Y > 720)
+                else if (cameraYdiff != 0 && sparks[i].Y > Game1.screenHeight)
                 {
                     sparks[i] = makeNewSpark();
                     sparks[i].Y = -sparxTexGlow[sparks[i].sparkTex].Height + 4;

@@ -15,7 +15,7 @@ namespace AvatarParty.MainMenu
             if (imageX[0] == imageX[1])
             {
                 imageX[0] = 0;
-                imageX[1] = 1280;
+                imageX[1] = Game1.screenWidth;
             }
 
             interscrollFrames--;
@@ -26,8 +26,8 @@ namespace AvatarParty.MainMenu
                 for (int i = 0; i < imageX.Length; i++)
                 {
                     imageX[i]--;
-                    if (imageX[i] <= -1280)
-                        imageX[i] = 1280;
+                    if (imageX[i] <= -Game1.screenWidth)
+                        imageX[i] = Game1.screenWidth;
                 }
             }
         }
@@ -35,7 +35,7 @@ namespace AvatarParty.MainMenu
         public static void Draw(SpriteBatch sb)
         {
             for (int i = 0; i < imageX.Length; i++)
-                sb.Draw(WorldSpriteHashtable.GetSprite("skybox1"), new Rectangle(imageX[i], 0, 1280, 720), null, Color.White, 0f, new Vector2(0, 0), i == 0 ? SpriteEffects.None : SpriteEffects.FlipHorizontally, 0f);
+                sb.Draw(WorldSpriteHashtable.GetSprite("skybox1"), new Rectangle(imageX[i], 0, Game1.screenWidth, Game1.screenHeight), null, Color.White, 0f, new Vector2(0, 0), i == 0 ? SpriteEffects.None : SpriteEffects.FlipHorizontally, 0f);
         }
     }
 }

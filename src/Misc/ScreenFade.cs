@@ -47,7 +47,7 @@ namespace AvatarParty.Misc
         {
             if (alpha <= 0.0f)
                 return;
-            sb.Draw(WorldSpriteHashtable.GetSprite("whitepixel"), new Rectangle(0, 0, 1280, 720), fadeColour * alpha);
+            sb.Draw(WorldSpriteHashtable.GetSprite("whitepixel"), new Rectangle(0, 0, Game1.screenWidth, Game1.screenHeight), fadeColour * alpha);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace AvatarParty.World
         public WorldMap(int width, int height)
         {
             layers = new List<WorldMapLayer>();
-            cameraRect = new Rectangle(0, 0, 1280, 720);
+            cameraRect = new Rectangle(0, 0, Game1.screenWidth, Game1.screenHeight);
             mapWidth = width;
             mapHeight = height;
             specialObjHashtable = new Dictionary<WorldMapObjectType, WorldMapObject>();
