@@ -15,8 +15,6 @@ namespace AvatarParty
             Color[] heightMapData = new Color[heightMap.Width * heightMap.Height];
             heightMap.GetData<Color>(heightMapData);
 
-            int tesselations = EarthSpin.tesselations;
-
             int vertsAroundEdge = tesselations * 2;
 
             List<VertexPositionNormalTexture> verts = new List<VertexPositionNormalTexture>();

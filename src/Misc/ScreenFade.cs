@@ -14,7 +14,7 @@ namespace AvatarParty.Misc
         {
             fadeColour = colour;
             isChangingAlpha = true;
-            alphaChange = 1.0f / (float)frames;
+            alphaChange = 1.0f / frames;
             if(isFadeOut)
             {
                 alpha = 0.0f;

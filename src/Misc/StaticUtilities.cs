@@ -117,10 +117,10 @@ namespace AvatarParty.Misc
                 //These are the corners
                 float cornerX, cornerY;
                 switch(i) {
-                    case 0: cornerX = (float)rect.Left; cornerY = rect.Top; break;
-                    case 1: cornerX = (float)rect.Right; cornerY = rect.Top; break;
-                    case 2: cornerX = (float)rect.Right; cornerY = (float)rect.Bottom; break;
-                    default: cornerX = (float)rect.Left; cornerY = (float)rect.Bottom; break;
+                    case 0: cornerX = rect.Left; cornerY = rect.Top; break;
+                    case 1: cornerX = rect.Right; cornerY = rect.Top; break;
+                    case 2: cornerX = rect.Right; cornerY = rect.Bottom; break;
+                    default: cornerX = rect.Left; cornerY = rect.Bottom; break;
 
                 }
 
