@@ -276,15 +276,15 @@ using CustomAvatarAnimation;
 
 	   private static Point getCameraPtForSpace(Point space) {
 
-	      Point gridStartPt = new Point();
+	      Point cameraPt = new Point();
 
-	      gridStartPt.X = (space.X * 145) + 72;
-	      gridStartPt.Y = (space.Y * 145) + 72;
+	      cameraPt.X = (space.X * BoardSpaceWorldTypes.SPACE_WIDTH) + BoardSpaceWorldTypes.SPACE_WIDTH / 2;
+	      cameraPt.Y = (space.Y * BoardSpaceWorldTypes.SPACE_HEIGHT) + BoardSpaceWorldTypes.SPACE_HEIGHT / 2;
 
-	      gridStartPt.X -= AVATAR_SCREEN_X;
-	      gridStartPt.Y -= AVATAR_SCREEN_Y;
+	      cameraPt.X -= AVATAR_SCREEN_X;
+	      cameraPt.Y -= AVATAR_SCREEN_Y;
 
-	      return gridStartPt;
+	      return cameraPt;
 	   }
 
 	   private static void moveCameraByDirection(int amount, Direction dir) {

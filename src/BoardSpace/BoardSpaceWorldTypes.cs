@@ -68,7 +68,7 @@ namespace AvatarParty.BoardSpace
             {
                 case Direction.UP:
                 case Direction.DOWN:
-                    return SPACE_WIDTH;
+                    return SPACE_HEIGHT;
             }
             return SPACE_WIDTH;
         }

@@ -23,16 +23,12 @@ namespace AvatarParty.World
 
         public void addObjectToLayer(WorldMapObject obj)
         {
-            Rectangle ignore = obj.getBoundsRect();
-
             objects.Add(obj);
             parentMap.onObjectAdd(obj);
         }
 
         public void removeObject(WorldMapObject obj)
         {
-            Rectangle ignore = obj.getBoundsRect();
-
             objects.Remove(obj);
             parentMap.onObjectRemove(obj);
         } 
