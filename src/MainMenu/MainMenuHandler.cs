@@ -20,7 +20,7 @@ namespace AvatarParty.MainMenu
                 case State.WAITING:
                     if (ControllerHandler.players[0].getIsAPressed())
                     {
-                        var availableSessions = NetworkSession.Find(NetworkSessionType.SystemLink, 1, null);
+                        using var availableSessions = NetworkSession.Find(NetworkSessionType.SystemLink, 1, null);
                         if (availableSessions.Count == 0)
                         {
                             foundNone = true;

@@ -132,6 +132,7 @@ namespace AvatarParty.MainMenu
                     {
                         if (sessionList != null && sessionList.Count > 0)
                         {
+                            updateGamertagIndex();
                             if (ControllerHandler.players[0].getIsDownPressed())
                             {
                                 selectedIndex = (selectedIndex + 1) % sessionList.Count;
@@ -210,7 +211,7 @@ namespace AvatarParty.MainMenu
                             catch (Exception) { }
                         }
 
-                        if (ControllerHandler.players[0].getIsStartPressed() && joinedSession.IsHost && joinedSession.AllGamers.Count >= 2)
+                        if (ControllerHandler.players[0].getIsStartPressed() && joinedSession != null && joinedSession.IsHost && joinedSession.AllGamers.Count >= 2)
                         {
                             joinedSession.StartGame();
                         }

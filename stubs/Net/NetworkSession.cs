@@ -253,11 +253,17 @@ namespace Microsoft.Xna.Framework.Net
         public int CurrentGamerCount { get; private set; }
     }
 
-    public class AvailableNetworkSessionCollection : ReadOnlyCollection<AvailableNetworkSession>
+    public class AvailableNetworkSessionCollection : ReadOnlyCollection<AvailableNetworkSession>, IDisposable
     {
         internal AvailableNetworkSessionCollection(IList<AvailableNetworkSession> sessions)
             : base(sessions)
         {
+        }
+
+        // Lets go of the found sessions.
+        public void Dispose()
+        {
+            Items.Clear();
         }
     }
 

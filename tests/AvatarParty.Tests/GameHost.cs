@@ -75,7 +75,7 @@ namespace AvatarParty.Tests
                     host.exitRequests++;
                 }
                 Action action;
-                while (host.actions.TryDequeue(out action))
+                for (int queued = host.actions.Count; queued > 0 && host.actions.TryDequeue(out action); queued--)
                     action();
                 Interlocked.Increment(ref host.frame);
             }
@@ -126,6 +126,43 @@ namespace AvatarParty.Tests
                     return true;
             }
             return false;
+        }
+
+        // Runs action on the game's thread at the start of the first frame in which the condition holds, checking
+        // every frame; false if it never holds within maxFrames.
+        public bool atFrame(Func<bool> condition, Action action, int maxFrames = 300)
+        {
+            int left = maxFrames;
+            bool held = false;
+            Exception error = null;
+            ManualResetEventSlim done = new ManualResetEventSlim();
+            Action check = null;
+            check = () =>
+            {
+                try
+                {
+                    held = condition();
+                    if (held)
+                        action();
+                }
+                catch (Exception e) { error = e; }
+                if (held || error != null || --left <= 0)
+                    done.Set();
+                else
+                    actions.Enqueue(check);
+            };
+            actions.Enqueue(check);
+            if (!done.Wait(TimeSpan.FromSeconds(60)))
+                throw new TimeoutException("The game stopped running", failure);
+            if (error != null)
+                throw new Exception("Failed on the game's thread", error);
+            return held;
+        }
+
+        // Holds buttons down on controller one until the next hold; hold(0) lets go.
+        public void hold(Buttons buttons)
+        {
+            run(() => controllers.hold(PlayerIndex.One, buttons));
         }
 
         // Presses and releases buttons on one of the virtual controllers, as a player's thumb would.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
@@ -26,9 +27,9 @@ namespace AvatarParty.Tests
         static NetworkSession lobby() { return GameHost.field<NetworkSession>(typeof(NetworkPickerHandler), "joinedSession"); }
 
         // The other console's gamer is signed in only while its session is made, so the game's join screen never sees it.
-        static SignedInGamer otherGamer()
+        static SignedInGamer otherGamer(string gamertag = "OtherConsole")
         {
-            SignedInGamer gamer = SignedInGamer.SignIn(PlayerIndex.Four, "OtherConsole", true, true, false);
+            SignedInGamer gamer = SignedInGamer.SignIn(PlayerIndex.Four, gamertag, true, true, false);
             SignedInGamer.SignOut(PlayerIndex.Four);
             return gamer;
         }
@@ -102,6 +103,57 @@ namespace AvatarParty.Tests
             finally
             {
                 leave(other);
+            }
+        }
+
+        // A refresh that moves the picked host up the list as A is pressed still joins that host; the host leaving
+        // as START is pressed in its lobby shows the disconnection.
+        [Fact]
+        public void browserJoinsThePickedHostAndItsLobbyEndsWhenTheHostLeaves()
+        {
+            NetworkSession gone = null, picked = null;
+            try
+            {
+                signInFullVersion();
+                host.run(() =>
+                {
+                    gone = NetworkSession.Create(NetworkSessionType.PlayerMatch, new[] { otherGamer() }, 4, 0, null);
+                    picked = NetworkSession.Create(NetworkSessionType.PlayerMatch, new[] { otherGamer("Picked") }, 4, 0, null);
+                });
+                host.press(Buttons.Start);
+                Assert.True(host.waitFor(() => menuOffers("online"), 100));
+                host.press(Buttons.A);
+                Assert.True(host.waitFor(() => GameFlowHandler.currentState == GameFlowHandler.State.PLAYER_JOIN, 100));
+                host.press(Buttons.Start);
+                Assert.True(host.waitFor(() => state(typeof(NetworkPickerHandler)) == "SHOW_SESSIONS", 300));
+                Assert.Equal(2, host.read(() => field<IList>(typeof(NetworkPickerHandler), "sessionList").Count));
+                host.press(Buttons.DPadDown);
+
+                host.hold(Buttons.A);
+                Assert.True(host.atFrame(() => ControllerHandler.players[0].getIsAPressed(), () =>
+                {
+                    gone.Dispose();
+                    lock (field<object>(typeof(NetworkPickerHandler), "sessionListLock"))
+                    {
+                        IList sessionList = field<IList>(typeof(NetworkPickerHandler), "sessionList");
+                        if (sessionList.Count == 2)
+                            sessionList.RemoveAt(0);                      // what the refresh finds now
+                    }
+                }));
+                host.hold(0);
+                Assert.True(host.waitFor(() => state(typeof(NetworkPickerHandler)) == "IN_CHAT", 100));
+                Assert.Equal("Picked Player", host.read(() => string.Join(" ", lobby().AllGamers.Select(g => g.Gamertag))));
+
+                host.hold(Buttons.Start);
+                Assert.True(host.atFrame(() => ControllerHandler.players[0].getIsStartPressed(), () => picked.Dispose()));
+                host.hold(0);
+                Assert.True(host.waitFor(() => state(typeof(NetworkPickerHandler)) == "JOIN_ERROR", 100));
+                Assert.Equal("You were disconnected from this session.", host.read(() => field<string>(typeof(NetworkPickerHandler), "joinError")));
+            }
+            finally
+            {
+                host.run(() => gone?.Dispose());
+                leave(picked);
             }
         }
 
