@@ -144,8 +144,7 @@ namespace AvatarParty.Game
                                         break;
                                     case PlayerType.CPU:
                                         // Wait a random amount of time before rolling each dice.
-                                        cpuWaitFrame--;
-                                        if(unrolled == i && cpuWaitFrame <= 0)
+                                        if(unrolled == i && --cpuWaitFrame <= 0)
                                         {
                                             currentDice.hasRolled = true;
                                             rubberBandDice(currentPlayer, ref currentDice);

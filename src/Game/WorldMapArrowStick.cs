@@ -79,7 +79,7 @@ namespace AvatarParty.Game
 
         public bool changeArrow()
         {
-            frame = 0;
+            frame = (currentState == State.RED_TO_BLUE || currentState == State.BLUE_TO_RED) ? animationLength - frame : 0;
             
             switch (currentState)
             {

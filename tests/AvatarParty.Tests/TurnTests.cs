@@ -44,9 +44,15 @@ namespace AvatarParty.Tests
                         DiceRoll.clearDice();
                         DiceRoll.addDice(dice);
                         DiceRoll.addDice(dice);
+                        int framesToFirst = 0;
                         for (int frame = 0; frame < 1000 && !DiceRoll.isDone(); frame++)
+                        {
                             DiceRoll.Update(tick);
+                            if (framesToFirst == 0 && firstDiceRolled())
+                                framesToFirst = frame + 1;
+                        }
                         Assert.True(DiceRoll.isDone());
+                        Assert.InRange(framesToFirst, 60, 120);          // each dice waits its own 60 to 120 frames
 
                         int first = DiceRoll.getSingleDiceValue(0), second = DiceRoll.getSingleDiceValue(1);
                         Assert.InRange(first, banded ? 4 : 1, 6);
@@ -61,6 +67,12 @@ namespace AvatarParty.Tests
             {
                 BoardTests.endGame();
             }
+        }
+
+        static bool firstDiceRolled()
+        {
+            object first = GameHost.field<IList>(typeof(DiceRoll), "dice")[0];
+            return (bool)first.GetType().GetField("hasRolled").GetValue(first);
         }
 
         static string triviaState()
