@@ -23,6 +23,7 @@ namespace AvatarParty.BoardSpace
 
             lastSpacePt = new Point(0, 0);
             startPt = new Point(0, 0);
+            finishPt = new Point(0, 0);
         }
 
         public static void addSpace(WorldMapLayer layer, BoardSpaceType type, Direction forwardDir)
