@@ -32,9 +32,9 @@ namespace AvatarParty
                 {
                     float distFromAxis = (float)Math.Cos(angle);
 
-                    Vector2 heightMapLoc = new Vector2(1-1f*j / (vertsAroundEdge),1-1f*(i+2)/(tesselations+2));
+                    Vector2 heightMapLoc = new Vector2(1-1f*j / (vertsAroundEdge-1),1-1f*(i+2)/(tesselations+2));
                     int x = (int)(heightMapLoc.Y * heightMap.Height);
-                    int y = (int)(heightMapLoc.X * heightMap.Width);
+                    int y = (int)(heightMapLoc.X * heightMap.Width) % heightMap.Width;
                     byte col = heightMapData[x * heightMap.Width + y].R;
                     float val = .02f*((col-128) / 128.0f);
                     distFromAxis += val;
